@@ -1,0 +1,10 @@
+namespace PrinterService.Core.Abstractions
+{
+    public interface IDrawerHelper
+    {
+        bool CheckDrawStatus();
+        void Printer_Lan();
+        void Printer_USB();
+        void OpenDrawer();
+    }
+}

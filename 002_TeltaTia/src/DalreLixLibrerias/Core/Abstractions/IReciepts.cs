@@ -1,0 +1,7 @@
+namespace TeltaTia.Core.Abstractions
+{
+    public interface IReciepts
+    {
+        void BuilsCommand(IReceiptWriter writer);
+    }
+}

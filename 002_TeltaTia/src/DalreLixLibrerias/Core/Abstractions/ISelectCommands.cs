@@ -1,0 +1,10 @@
+using ZenviVio.Core.Demo.DTO;
+
+namespace TeltaTia.Core.Abstractions
+{
+    public interface ISelectCommands
+    {
+        void Commands(IReceiptWriter writer, RequestDTO request);
+        string Bytes(RequestDTO request);
+    }
+}

@@ -1,0 +1,8 @@
+namespace ZenviVio.Core.Demo.DTO
+{
+    public class CashDropSimpleDTO
+    {
+        public decimal Amount { get; set; }
+        public string TimeText { get; set; }
+    }
+}
