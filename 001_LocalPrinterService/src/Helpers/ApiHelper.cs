@@ -14,7 +14,6 @@ using System.Collections.Generic;
 using PrinterService.Infrastructure;
 using StarMicronics.StarIOExtension;
 using System.Transactions;
-using ESCPOS_NET.Utilities;
 
 namespace PrinterService.Helpers
 {
@@ -117,8 +116,12 @@ namespace PrinterService.Helpers
                             bool _result = ExecuteCommand(request, context);
                             if (_result)
                             {
-                                context.Response.StatusCode = 200;
-                                context.Response.OutputStream.Write(Encoding.UTF8.GetBytes("OK"), 0, 2);
+                                // GET PIC, GET GLOBAL and GET WEIGHT have already sent their answer
+                                if (context.Response.ContentLength64 == 0)
+                                {
+                                    context.Response.StatusCode = 200;
+                                    context.Response.OutputStream.Write(Encoding.UTF8.GetBytes("OK"), 0, 2);
+                                }
                                 _logger.Info("Command Executed: " + request.Command);
                             }
                             else
@@ -188,6 +191,10 @@ namespace PrinterService.Helpers
                                 formatted = weight.ToString("N");
                             }
                             string weightText = $"  SCALE,{formatted}";
+                            var weightBuffer = Encoding.UTF8.GetBytes(weightText);
+                            context.Response.ContentType = "text/plain; charset=utf-8";
+                            context.Response.ContentLength64 = weightBuffer.Length;
+                            context.Response.OutputStream.Write(weightBuffer, 0, weightBuffer.Length);
                         }
                         result = true;
                         break;

@@ -10,8 +10,6 @@ using StarMicronics.StarIO;
 using StarMicronics.StarIOExtension;
 using System.Net.Sockets;
 using TeltaTia.Infrastructure;
-using StarMicronics.StarIOExtension.SP700;
-using ESCPOS_NET.Utilities;
 
 namespace PrinterService.Helpers
 {

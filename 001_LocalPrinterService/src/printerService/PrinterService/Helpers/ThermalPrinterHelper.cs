@@ -1,6 +1,5 @@
 using ESCPOS_NET;
 using ESCPOS_NET.Emitters;
-using ESCPOS_NET.Utilities;
 using ESC_POS_USB_NET.Printer;
 using Newtonsoft.Json;
 using System;
@@ -10,7 +9,6 @@ using System.IO.Ports;
 using System.Linq;
 using ZenviVio.Core.Demo.DTO;
 using TeltaTia.Core.Abstractions;
-using TeltaTia.POS.Common;
 
 namespace PrinterService.Helpers
 {
@@ -64,8 +62,9 @@ namespace PrinterService.Helpers
             _printDocument = printDocument;
         }
 
-        public ThermalPrinterHelper(StoreCreditDTO storeCredit, PrintDocument printDocument)
+        public ThermalPrinterHelper(StoreCreditDTO storeCredit, PrintDocument printDocument, IApplicationSettings applicationSettings)
         {
+            _applicationSettings = applicationSettings;
             _storeCredit = storeCredit;
             _printDocument = printDocument;
         }
@@ -82,14 +81,16 @@ namespace PrinterService.Helpers
             _printDocument = printDocument;
         }
 
-        public ThermalPrinterHelper(GiftCardDTO giftCardDTO, PrintDocument printDocument)
+        public ThermalPrinterHelper(GiftCardDTO giftCardDTO, PrintDocument printDocument, IApplicationSettings applicationSettings)
         {
+            _applicationSettings = applicationSettings;
             _giftCardDTO = giftCardDTO;
             _printDocument = printDocument;
         }
 
-        public ThermalPrinterHelper(PaystoneGiftCardDTO paystoneGiftCardDTO, PrintDocument printDocument)
+        public ThermalPrinterHelper(PaystoneGiftCardDTO paystoneGiftCardDTO, PrintDocument printDocument, IApplicationSettings applicationSettings)
         {
+            _applicationSettings = applicationSettings;
             _paystoneGiftCardDTO = paystoneGiftCardDTO;
             _printDocument = printDocument;
         }

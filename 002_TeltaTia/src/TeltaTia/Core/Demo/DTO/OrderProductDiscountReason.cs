@@ -1,0 +1,11 @@
+namespace ZenviVio.Core.Demo.DTO
+{
+    public enum OrderProductDiscountReason
+    {
+        Employee,
+        Promotion,
+        PriceMatch,
+        Damaged,
+        Other
+    }
+}

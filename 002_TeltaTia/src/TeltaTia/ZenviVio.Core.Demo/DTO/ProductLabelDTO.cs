@@ -1,0 +1,8 @@
+namespace ZenviVio.Core.Demo.DTO
+{
+    public class ProductLabelDTO
+    {
+        public string ProductName { get; set; }
+        public decimal Price { get; set; }
+    }
+}
