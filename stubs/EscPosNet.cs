@@ -21,7 +21,22 @@ namespace ESCPOS_NET
 
         public PrinterStatusEventArgs Status { get; } = new PrinterStatusEventArgs();
 
-        public event EventHandler StatusChanged;
+        private EventHandler _statusChanged;
+
+        // The status back is read from the first handler on, so that none is missed.
+        public event EventHandler StatusChanged
+        {
+            add
+            {
+                bool first = _statusChanged == null;
+                _statusChanged += value;
+                if (first)
+                {
+                    new Thread(ReadStatus) { IsBackground = true }.Start();
+                }
+            }
+            remove { _statusChanged -= value; }
+        }
 
         // The connection is made when the printer is created, so each handler is told at once.
         public event EventHandler Connected
@@ -43,7 +58,7 @@ namespace ESCPOS_NET
         }
 
         // Automatic status back: 4 bytes a status (ESC/POS GS a n).
-        protected void ReadStatus()
+        private void ReadStatus()
         {
             var reader = new BinaryReader(Stream);
             byte[] status;
@@ -51,7 +66,7 @@ namespace ESCPOS_NET
             {
                 while ((status = reader.ReadBytes(4)).Length == 4)
                 {
-                    StatusChanged?.Invoke(this, new PrinterStatusEventArgs
+                    _statusChanged?.Invoke(this, new PrinterStatusEventArgs
                     {
                         IsCashDrawerOpen = (status[0] & 0x04) == 0,
                         IsPrinterOnline = (status[0] & 0x08) == 0,
@@ -86,7 +101,6 @@ namespace ESCPOS_NET
             var hostPort = settings.ConnectionString.Split(':');
             _client = new TcpClient(hostPort[0], int.Parse(hostPort[1]));
             Stream = _client.GetStream();
-            new Thread(ReadStatus) { IsBackground = true }.Start();
         }
 
         public override void Dispose()

@@ -1,7 +1,7 @@
 /* Preloaded into Mono (LD_PRELOAD) so that System.IO.Ports.SerialPort can open a pseudo-terminal, such as the
  * stand-in scale's: Mono sets the modem lines (DTR, RTS) when it opens a port, which a pty refuses. Those
  * calls succeed here; every other ioctl goes through as it is.
- *     gcc -shared -fPIC -o stubs/ptyshim.so stubs/ptyshim.c -ldl
+ *     gcc -shared -fPIC -o stubs/bin/ptyshim.so stubs/ptyshim.c -ldl  (dotnet build does it)
  */
 #define _GNU_SOURCE
 #include <dlfcn.h>

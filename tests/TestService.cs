@@ -89,7 +89,7 @@ namespace PrinterService.Tests
         }
 
         /// <summary>
-        /// The text of the PDF files that cups-pdf writes for the jobs of action, once they are there.
+        /// The PDF files that cups-pdf writes for the jobs of action, once count of them are there.
         /// </summary>
         public static List<string> PrintedPdfs(Action action, int count = 1)
         {
@@ -101,11 +101,11 @@ namespace PrinterService.Tests
             List<string> added;
             do
             {
-                Thread.Sleep(500);
+                Thread.Sleep(1000);
                 added = Directory.GetFiles(folder, "*.pdf").Where(file => !before.Contains(file)).ToList();
             } while (added.Count < count && DateTime.Now < deadline);
             Thread.Sleep(1000);
-            return added.Select(file => Run("pdftotext", $"-layout \"{file}\" -")).ToList();
+            return added;
         }
 
         public static string Run(string program, string arguments)
