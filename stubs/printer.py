@@ -1,17 +1,14 @@
-#!/usr/bin/env python3
-"""Stands in for an ESC/POS network receipt printer.
-
-Listens on 127.0.0.1:9100, appends every byte it receives to a file, and answers status requests:
-four bytes of automatic status back when GS a n (n not 0) turns it on, one byte for DLE EOT n.
-Both say: online, cover closed, paper present, drawer closed.
-
-    python3 stubs/printer.py [OUTPUT_FILE [PORT]]    (default: printer.out, 9100)
-"""
+# Stands in for an ESC/POS network receipt printer.
+#
+# Listens on 127.0.0.1:9100, appends every byte it receives to a file, and answers status requests:
+# four bytes of automatic status back when GS a n (n not 0) turns it on, one byte for DLE EOT n.
+# Both say: online, cover closed, paper present, drawer closed.
+#
+#     python3 stubs/printer.py [OUTPUT_FILE]    (default: printer.out)
 import socketserver
 import sys
 
 OUTPUT = sys.argv[1] if len(sys.argv) > 1 else "printer.out"
-PORT = int(sys.argv[2]) if len(sys.argv) > 2 else 9100
 AUTOMATIC_STATUS = bytes([0x14, 0x00, 0x00, 0x0F])
 REAL_TIME_STATUS = bytes([0x12])
 
@@ -33,4 +30,4 @@ class Server(socketserver.ThreadingTCPServer):
     daemon_threads = True
 
 
-Server(("127.0.0.1", PORT), Printer).serve_forever()
+Server(("127.0.0.1", 9100), Printer).serve_forever()

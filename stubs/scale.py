@@ -1,12 +1,10 @@
-#!/usr/bin/env python3
-"""Stands in for a serial POS scale.
-
-Opens a pseudo-terminal, links its device to PATH (point the ScalePort setting there) and answers each
-weight request (W) with the weight given, as the scale's line: "  1.25 kg" and a carriage return.
-Mono's SerialPort opens a pseudo-terminal only with stubs/ptyshim.so preloaded (see README).
-
-    python3 stubs/scale.py PATH WEIGHT    (e.g. /tmp/scale 1.25)
-"""
+# Stands in for a serial POS scale.
+#
+# Opens a pseudo-terminal, links its device to PATH (point the ScalePort setting there) and answers each
+# weight request (W) with the weight given, as the scale's line: "  1.25 kg" and a carriage return.
+# Mono's SerialPort opens a pseudo-terminal only with stubs/bin/ptyshim.so preloaded (see README).
+#
+#     python3 stubs/scale.py PATH WEIGHT    (e.g. /tmp/scale 1.25)
 import os
 import sys
 import tty
