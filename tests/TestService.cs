@@ -29,7 +29,6 @@ namespace PrinterService.Tests
         private static int _nextPort = 18080;
 
         public ServiceProvider Provider { get; }
-        public ApplicationSettings Settings { get; private set; }
         public string Url { get; }
 
         public TestService(Action<ApplicationSettings> configure = null)
@@ -41,12 +40,12 @@ namespace PrinterService.Tests
             collection.AddSingleton<ISelectCommands, SelectCommans>();
             collection.AddSingleton<IApplicationSettings>(sp =>
             {
-                Settings = new ApplicationSettings(sp.GetRequiredService<IServiceSettings>());
-                Settings.Load();
-                Settings.IPListener = "127.0.0.1";
-                Settings.PortListener = port;
-                configure?.Invoke(Settings);
-                return Settings;
+                var app = new ApplicationSettings(sp.GetRequiredService<IServiceSettings>());
+                app.Load();
+                app.IPListener = "127.0.0.1";
+                app.PortListener = port;
+                configure?.Invoke(app);
+                return app;
             });
             collection.AddSingleton<ILANPrinterStatus, LANPrinterStatus>();
             collection.AddSingleton<IDrawerHelper, DrawerHelper>();
