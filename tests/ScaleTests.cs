@@ -18,10 +18,11 @@ namespace PrinterService.Tests
         public void WeightIsReadFromTheScaleAndAnsweredFormatted()
         {
             string scale = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../stubs/scale.py");
+            File.Delete(_scalePort);
             using (var process = Process.Start(new ProcessStartInfo("python3", $"\"{scale}\" {_scalePort} -0.50") { UseShellExecute = false }))
             {
                 var service = new TestService(settings => settings.ScalePort = _scalePort).Start();
-                while (!File.Exists(_scalePort)) Thread.Sleep(100);
+                for (int wait = 0; wait < 50 && !File.Exists(_scalePort); wait++) Thread.Sleep(100);
 
                 var response = service.Post(TestService.Request("GET WEIGHT", null));
 
