@@ -12,7 +12,7 @@ namespace PrinterService.Helpers
     {
         private readonly IPrinterConnection _printerConnection;
         private readonly IPrinterInfo _printerInfo;
-        private bool _printed;
+        private bool _printerDisposed;
 
         public IReceiptWriter receiptWriter { get; private set; }
 
@@ -37,12 +37,12 @@ namespace PrinterService.Helpers
         public void Print(ICommandBuilder commander)
         {
             // GenericConnection.Print disposes its printer: the next print connects again.
-            if (_printed)
+            if (_printerDisposed)
             {
                 Connect();
             }
             _printerConnection.Print(commander);
-            _printed = _printerConnection is GenericConnection;
+            _printerDisposed = _printerConnection is GenericConnection;
         }
 
         public bool CheckPrinter()
