@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using StarMicronics.StarIOExtension;
 using Xunit;
@@ -89,6 +90,9 @@ namespace PrinterService.Tests
 
             Assert.Contains("\n               CASH DROP\n", glob);
             Assert.Equal(glob, pic);
+            var products = Enumerable.Range(1, 150).Select(i => new { ProductName = "Product " + i, SKU = "S" + i, Quantity = 1, Price = 1m }).ToArray();
+            string invoice = service.Post(TestService.Request("GET GLOBAL", new { Command = "PRINT INVOICE", Data = new { NumberOfCopies = 1, OrderId = 1042, Products = products, Discounts = new object[0], TaxRates = new object[0] } })).Content.ReadAsStringAsync().Result;
+            Assert.Contains("Order # 1042", invoice);
             Thread.Sleep(300);
             Assert.DoesNotContain("CASH DROP", _printer.Text);
         }

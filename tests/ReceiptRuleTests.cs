@@ -78,8 +78,8 @@ namespace PrinterService.Tests
         {
             string text = Text(new CashOutDTO(new ApplicationSettings(new ServiceSettings())) { TwentyBill = 5, TwentyFiveCoin = 3, FiveCoin = 1, CashDrops = new List<CashDropSimpleDTO>() });
 
-            Assert.Contains("$20 x 5.00", text);
-            Assert.Contains("25c x 3.00", text);
+            Assert.Contains("$20 x 5\n", text);
+            Assert.Contains("25c x 3\n", text);
             Assert.DoesNotContain("$100 x", text);
             Assert.Contains("Total: $100.80", text);
         }
@@ -88,7 +88,7 @@ namespace PrinterService.Tests
         [InlineData(null, false, false, "[CurbSide PickUp]")]
         [InlineData(null, false, true, "[DriveThrough PickUp]")]
         [InlineData(null, false, false, "[Store PickUp]")]
-        [InlineData("12 Main St", true, false, "[Shopping]")]
+        [InlineData("12 Main St", true, false, "[Shipping]")]
         [InlineData("12 Main St", false, false, "[Delivery]")]
         public void ExpressCheckoutSaysHowTheOrderLeaves(string address, bool forShipping, bool driveThrough, string shown)
         {
@@ -105,6 +105,7 @@ namespace PrinterService.Tests
 
             Assert.Contains(shown, text);
             Assert.Equal(shown == "[Delivery]", text.Contains("Preferred Delivery Time: 02:30 PM"));
+            Assert.Equal(shown == "[Delivery]", text.Contains("Address: 12 Main St"));
         }
     }
 }

@@ -76,6 +76,7 @@ namespace PrinterService.Tests
             using (var client = new HttpClient())
             {
                 var message = new HttpRequestMessage(method ?? HttpMethod.Post, Url) { Content = new StringContent(body) };
+                message.Headers.ConnectionClose = true;
                 var response = client.SendAsync(message).Result;
                 response.Content.LoadIntoBufferAsync().Wait();
                 return response;

@@ -88,6 +88,7 @@ namespace PrinterService.Helpers
 
         public void Dispose()
         {
+            httpListener?.Close();
             GC.SuppressFinalize(this);
         }
 
@@ -168,7 +169,7 @@ namespace PrinterService.Helpers
                         context.Response.ContentType = "text/plain; charset=utf-8";
                         context.Response.ContentLength64 = buffer.Length;
 
-                        context.Response.OutputStream.WriteAsync(buffer, 0, buffer.Length);
+                        context.Response.OutputStream.Write(buffer, 0, buffer.Length);
                         result = true;
                         break;
                     case "TEST CONNECTION":

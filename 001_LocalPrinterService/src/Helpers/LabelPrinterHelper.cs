@@ -21,6 +21,9 @@ namespace PrinterService.Helpers
 
         private readonly IApplicationSettings _applicationSettings;
         private readonly StringFormat _centerFormat = new StringFormat() { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
+        private readonly Font _barcodeFont = new Font("Microsoft Sans Serif", 12, FontStyle.Regular, GraphicsUnit.Pixel);
+        private readonly Font _nameFont = new Font("Microsoft Sans Serif", 14, FontStyle.Regular, GraphicsUnit.Pixel);
+        private readonly Font _priceFont = new Font("Microsoft Sans Serif", 22, FontStyle.Bold, GraphicsUnit.Pixel);
 
         public LabelPrinterHelper(IApplicationSettings applicationSettings)
         {
@@ -53,15 +56,15 @@ namespace PrinterService.Helpers
                 Print(1, graphics =>
                 {
                     graphics.DrawImage(barcode, 10, 5, barcode.Width, barcode.Height);
-                    graphics.DrawString(productBarcodeDTO.ProductName, new Font("Microsoft Sans Serif", 12, FontStyle.Regular, GraphicsUnit.Pixel), Brushes.Black, new RectangleF(10, 85, LabelWidth - 20, 35), _centerFormat);
+                    graphics.DrawString(productBarcodeDTO.ProductName, _barcodeFont, Brushes.Black, new RectangleF(10, 85, LabelWidth - 20, 35), _centerFormat);
                 });
             }
         }
 
         private void DrawLabel(Graphics graphics, ProductLabelDTO productLabelDTO, int top)
         {
-            graphics.DrawString(productLabelDTO.ProductName, new Font("Microsoft Sans Serif", 14, FontStyle.Regular, GraphicsUnit.Pixel), Brushes.Black, new RectangleF(10, top + 10, LabelWidth - 20, 60), _centerFormat);
-            graphics.DrawString($"${productLabelDTO.Price.ToString("N2")}", new Font("Microsoft Sans Serif", 22, FontStyle.Bold, GraphicsUnit.Pixel), Brushes.Black, new RectangleF(10, top + 70, LabelWidth - 20, 45), _centerFormat);
+            graphics.DrawString(productLabelDTO.ProductName, _nameFont, Brushes.Black, new RectangleF(10, top + 10, LabelWidth - 20, 60), _centerFormat);
+            graphics.DrawString($"${productLabelDTO.Price.ToString("N2")}", _priceFont, Brushes.Black, new RectangleF(10, top + 70, LabelWidth - 20, 45), _centerFormat);
         }
 
         /// <summary>

@@ -93,7 +93,10 @@ namespace PrinterService.Infrastructure
 
         public void AppendBitmap(string path, bool difussion)
         {
-            _commandBuilder.AppendBitmapWithAlignment(LoadLogoForPrinter(path, 300), difussion, AlignmentPosition.Center);
+            using (Bitmap logo = LoadLogoForPrinter(path, 300))
+            {
+                _commandBuilder.AppendBitmapWithAlignment(logo, difussion, AlignmentPosition.Center);
+            }
         }
 
         private Bitmap LoadLogoForPrinter(string logoPath, int targetWidth = 576)

@@ -207,7 +207,10 @@ namespace PrinterService.Infrastructure
         }
         public void AppendBitmap(string path, bool difussion)
         {
-            _commandBuilder.AppendBitmapWithAlignment(LoadLogoForPrinter(path, 400), difussion, AlignmentPosition.Center);
+            using (Bitmap logo = LoadLogoForPrinter(path, 400))
+            {
+                _commandBuilder.AppendBitmapWithAlignment(logo, difussion, AlignmentPosition.Center);
+            }
         }
         private Bitmap LoadLogoForPrinter(string logoPath, int targetWidth = 576)
         {

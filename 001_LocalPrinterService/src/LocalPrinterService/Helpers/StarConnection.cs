@@ -86,6 +86,7 @@ namespace PrinterService.Helpers
             catch (Exception e)
             {
                 _logger.Error(e.Message ?? "");
+                throw;
             }
         }
         public bool CheckDrawer()

@@ -50,14 +50,16 @@ namespace PrinterService.Helpers
             _invoice = invoice;
             _printDocument = printDocument;
         }
-        public ThermalPrinterHelper(CashDropDTO cashDrop, PrintDocument printDocument)
+        public ThermalPrinterHelper(CashDropDTO cashDrop, PrintDocument printDocument, IApplicationSettings applicationSettings)
         {
+            _applicationSettings = applicationSettings;
             _cashDrop = cashDrop;
             _printDocument = printDocument;
         }
 
-        public ThermalPrinterHelper(CashOutDTO cashOut, PrintDocument printDocument)
+        public ThermalPrinterHelper(CashOutDTO cashOut, PrintDocument printDocument, IApplicationSettings applicationSettings)
         {
+            _applicationSettings = applicationSettings;
             _cashOut = cashOut;
             _printDocument = printDocument;
         }
@@ -69,14 +71,16 @@ namespace PrinterService.Helpers
             _printDocument = printDocument;
         }
 
-        public ThermalPrinterHelper(CardInvoiceDTO cardInvoice, PrintDocument printDocument)
+        public ThermalPrinterHelper(CardInvoiceDTO cardInvoice, PrintDocument printDocument, IApplicationSettings applicationSettings)
         {
+            _applicationSettings = applicationSettings;
             _cardInvoice = cardInvoice;
             _printDocument = printDocument;
         }
 
-        public ThermalPrinterHelper(ExpressCheckoutDTO expressCheckout, PrintDocument printDocument)
+        public ThermalPrinterHelper(ExpressCheckoutDTO expressCheckout, PrintDocument printDocument, IApplicationSettings applicationSettings)
         {
+            _applicationSettings = applicationSettings;
             _expressCheckout = expressCheckout;
             _printDocument = printDocument;
         }
@@ -125,7 +129,7 @@ namespace PrinterService.Helpers
                 }
                 else
                 {
-                    imageHeight = layout.Height / 2 - (2 * padding);
+                    imageHeight = layout.Width - (2 * padding);
                     imageWidth = (int)(imageHeight * imageAspectRatio);
                 }
 
@@ -135,6 +139,7 @@ namespace PrinterService.Helpers
                 Rectangle imageRectangle = new Rectangle(imageX, imageY, imageWidth, imageHeight);
 
                 graphics.DrawImage(image, imageRectangle);
+                image.Dispose();
 
                 layout.Y += imageRectangle.Height;
             }
@@ -1447,7 +1452,6 @@ namespace PrinterService.Helpers
                 .GroupBy(item => new
                 {
                     item.SKU,
-                    item.Quantity,
                     item.ProductName,
                 })
                 .Select(group => new

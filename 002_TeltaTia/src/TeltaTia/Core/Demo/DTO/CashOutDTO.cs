@@ -205,70 +205,70 @@ namespace ZenviVio.Core.Demo.DTO
                     writer.AppendLineFeed();
                     writer.AppendLineFeed();
                     writer.AppendAlignment(AlignmentPosition.Right);
-                    writer.Append(string.Format("$100 x {0}", this.HundredBill.ToString("N2")));
+                    writer.Append(string.Format("$100 x {0}", this.HundredBill.ToString()));
                 }
                 if (this.FiftyBill > 0)
                 {
                     writer.AppendLineFeed();
                     writer.AppendLineFeed();
                     writer.AppendAlignment(AlignmentPosition.Right);
-                    writer.Append(string.Format("$50 x {0}", this.FiftyBill.ToString("N2")));
+                    writer.Append(string.Format("$50 x {0}", this.FiftyBill.ToString()));
                 }
                 if (this.TwentyBill > 0)
                 {
                     writer.AppendLineFeed();
                     writer.AppendLineFeed();
                     writer.AppendAlignment(AlignmentPosition.Right);
-                    writer.Append(string.Format("$20 x {0}", this.TwentyBill.ToString("N2")));
+                    writer.Append(string.Format("$20 x {0}", this.TwentyBill.ToString()));
                 }
                 if (this.TenBill > 0)
                 {
                     writer.AppendLineFeed();
                     writer.AppendLineFeed();
                     writer.AppendAlignment(AlignmentPosition.Right);
-                    writer.Append(string.Format("$10 x {0}", this.TenBill.ToString("N2")));
+                    writer.Append(string.Format("$10 x {0}", this.TenBill.ToString()));
                 }
                 if (this.FiveBill > 0)
                 {
                     writer.AppendLineFeed();
                     writer.AppendLineFeed();
                     writer.AppendAlignment(AlignmentPosition.Right);
-                    writer.Append(string.Format("$5 x {0}", this.FiveBill.ToString("N2")));
+                    writer.Append(string.Format("$5 x {0}", this.FiveBill.ToString()));
                 }
                 if (this.TwoCoin > 0)
                 {
                     writer.AppendLineFeed();
                     writer.AppendLineFeed();
                     writer.AppendAlignment(AlignmentPosition.Right);
-                    writer.Append(string.Format("$2 x {0}", this.TwoCoin.ToString("N2")));
+                    writer.Append(string.Format("$2 x {0}", this.TwoCoin.ToString()));
                 }
                 if (this.OneCoin > 0)
                 {
                     writer.AppendLineFeed();
                     writer.AppendLineFeed();
                     writer.AppendAlignment(AlignmentPosition.Right);
-                    writer.Append(string.Format("$1 x {0}", this.OneCoin.ToString("N2")));
+                    writer.Append(string.Format("$1 x {0}", this.OneCoin.ToString()));
                 }
                 if (this.TwentyFiveCoin > 0)
                 {
                     writer.AppendLineFeed();
                     writer.AppendLineFeed();
                     writer.AppendAlignment(AlignmentPosition.Right);
-                    writer.Append(string.Format("25c x {0}", this.TwentyFiveCoin.ToString("N2")));
+                    writer.Append(string.Format("25c x {0}", this.TwentyFiveCoin.ToString()));
                 }
                 if (this.TenCoin > 0)
                 {
                     writer.AppendLineFeed();
                     writer.AppendLineFeed();
                     writer.AppendAlignment(AlignmentPosition.Right);
-                    writer.Append(string.Format("10c x {0}", this.TenCoin.ToString("N2")));
+                    writer.Append(string.Format("10c x {0}", this.TenCoin.ToString()));
                 }
                 if (this.FiveCoin > 0)
                 {
                     writer.AppendLineFeed();
                     writer.AppendLineFeed();
                     writer.AppendAlignment(AlignmentPosition.Right);
-                    writer.Append(string.Format("5c x {0}", this.FiveCoin.ToString("N2")));
+                    writer.Append(string.Format("5c x {0}", this.FiveCoin.ToString()));
                 }
                 writer.AppendLineFeed();
                 writer.AppendLineFeed();

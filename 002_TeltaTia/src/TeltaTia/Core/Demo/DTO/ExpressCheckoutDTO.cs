@@ -128,7 +128,7 @@ namespace ZenviVio.Core.Demo.DTO
                 {
                     writer.AppendAlignment(AlignmentPosition.Center);
                     writer.AppendFontStyle(FontStyleType.A);
-                    writer.Append($"[Shopping]");
+                    writer.Append($"[Shipping]");
                     writer.AppendLineFeed();
                 }
                 else
@@ -147,6 +147,8 @@ namespace ZenviVio.Core.Demo.DTO
                         writer.Append($"Preferred Delivery Time: {formattedTime}");
                         writer.AppendLineFeed();
                     }
+                    writer.Append($"Address: {Address}");
+                    writer.AppendLineFeed();
                     if (!string.IsNullOrEmpty(AddressTwo))
                     {
                         writer.Append($"{AddressTwo}:");
@@ -187,7 +189,7 @@ namespace ZenviVio.Core.Demo.DTO
             writer.AppendLineFeed();
             writer.AppendLineFeed();
 
-            var products = Products.GroupBy(item => new { item.SKU, item.Quantity, item.ProductName })
+            var products = Products.GroupBy(item => new { item.SKU, item.ProductName })
                   .Select(group => new
                   {
                       SKU = group.Key.SKU,

@@ -135,7 +135,7 @@ namespace ZenviVio.Core.Demo.DTO
                 }
                 if (!string.IsNullOrEmpty(EmployeeFirstName) || !string.IsNullOrEmpty(EmployeeLastName))
                 {
-                    writer.Append($"Employee: {EmployeeFirstName} {EmployeeLastName}");
+                    writer.Append($"Employee: {EmployeeFirstName} {EmployeeLastName}\n");
                 }
                 if (PatientId > 0)
                 {
@@ -320,7 +320,7 @@ namespace ZenviVio.Core.Demo.DTO
 
                         foreach (var discount in item.ProductDiscountList)
                         {
-                            writer.Append($"${discount.Text}:      $-{discount.Amount.ToString("N2")}");
+                            writer.Append($"{discount.Text}:      $-{discount.Amount.ToString("N2")}");
                             writer.AppendLineFeed();
                         }
                     }
