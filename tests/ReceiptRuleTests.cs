@@ -15,7 +15,7 @@ namespace PrinterService.Tests
         private static string Text(IReciepts receipt)
         {
             var writer = new TextWriter(StarIoExt.CreateCommandBuilder(Emulation.EscPos));
-            receipt.BuilsCommand(writer);
+            receipt.BuildCommand(writer);
             return writer._sb.ToString();
         }
 
@@ -63,13 +63,13 @@ namespace PrinterService.Tests
             Assert.Contains("Loyalty: - ", text);
 
             var commands = StarIoExt.CreateCommandBuilder(Emulation.EscPos);
-            invoice.BuilsCommand(new CommandWriter(commands));
+            invoice.BuildCommand(new CommandWriter(commands));
             string bytes = new string(commands.Commands.Select(b => (char)b).ToArray());
             Assert.Equal(2, Regex.Matches(bytes, "\u001DVB").Count);
             Assert.EndsWith("\u001Bp\0\u0019\u00FA", bytes);
             invoice.Refund = 5;
             commands = StarIoExt.CreateCommandBuilder(Emulation.EscPos);
-            invoice.BuilsCommand(new CommandWriter(commands));
+            invoice.BuildCommand(new CommandWriter(commands));
             Assert.DoesNotContain((byte)0x70, commands.Commands.Skip(commands.Commands.Length - 5));
         }
 

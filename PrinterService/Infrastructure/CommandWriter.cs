@@ -91,11 +91,11 @@ namespace PrinterService.Infrastructure
             _commandBuilder.AppendLineSpace(position);
         }
 
-        public void AppendBitmap(string path, bool difussion)
+        public void AppendBitmap(string path, bool diffusion)
         {
             using (Bitmap logo = LoadLogoForPrinter(path, 300))
             {
-                _commandBuilder.AppendBitmapWithAlignment(logo, difussion, AlignmentPosition.Center);
+                _commandBuilder.AppendBitmapWithAlignment(logo, diffusion, AlignmentPosition.Center);
             }
         }
 

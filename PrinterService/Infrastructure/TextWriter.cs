@@ -205,11 +205,11 @@ namespace PrinterService.Infrastructure
                 return ms;
             }
         }
-        public void AppendBitmap(string path, bool difussion)
+        public void AppendBitmap(string path, bool diffusion)
         {
             using (Bitmap logo = LoadLogoForPrinter(path, 400))
             {
-                _commandBuilder.AppendBitmapWithAlignment(logo, difussion, AlignmentPosition.Center);
+                _commandBuilder.AppendBitmapWithAlignment(logo, diffusion, AlignmentPosition.Center);
             }
         }
         private Bitmap LoadLogoForPrinter(string logoPath, int targetWidth = 576)

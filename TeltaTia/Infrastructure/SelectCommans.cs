@@ -22,19 +22,19 @@ namespace TeltaTia.Infrastructure
             switch (request.Command)
             {
                 case "PRINT INVOICE":
-                    Fill(new InvoiceDTO(_applicationSettings), request).BuilsCommand(writer);
+                    Fill(new InvoiceDTO(_applicationSettings), request).BuildCommand(writer);
                     break;
                 case "PRINT CASH DROP":
-                    Fill(new CashDropDTO(), request).BuilsCommand(writer);
+                    Fill(new CashDropDTO(), request).BuildCommand(writer);
                     break;
                 case "PRINT CASH OUT":
-                    Fill(new CashOutDTO(_applicationSettings), request).BuilsCommand(writer);
+                    Fill(new CashOutDTO(_applicationSettings), request).BuildCommand(writer);
                     break;
                 case "PRINT CARD INVOICE":
-                    Fill(new CardInvoiceDTO(), request).BuilsCommand(writer);
+                    Fill(new CardInvoiceDTO(), request).BuildCommand(writer);
                     break;
                 case "PRINT EXPRESS CHECKOUT":
-                    Fill(new ExpressCheckoutDTO(), request).BuilsCommand(writer);
+                    Fill(new ExpressCheckoutDTO(), request).BuildCommand(writer);
                     break;
                 case "OPEN DRAWER":
                     writer.BeginDocument();

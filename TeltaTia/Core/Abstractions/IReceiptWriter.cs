@@ -18,6 +18,6 @@ namespace TeltaTia.Core.Abstractions
         void AppendPeripheral();
         void AppendHorizontalTabPosition(int[] position);
         void AppendLineSpace(int position);
-        void AppendBitmap(string path, bool difussion);
+        void AppendBitmap(string path, bool diffusion);
     }
 }

@@ -2,6 +2,6 @@ namespace TeltaTia.Core.Abstractions
 {
     public interface IReciepts
     {
-        void BuilsCommand(IReceiptWriter writer);
+        void BuildCommand(IReceiptWriter writer);
     }
 }

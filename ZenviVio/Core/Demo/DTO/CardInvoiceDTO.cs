@@ -32,7 +32,7 @@ namespace ZenviVio.Core.Demo.DTO
         public string Type { get; set; }
         public string InvoiceNumber { get; set; }
         public string FFDT { get; set; }
-        public void BuilsCommand(IReceiptWriter writer)
+        public void BuildCommand(IReceiptWriter writer)
         {
             string CardTypeText;
             string ResponseText;
@@ -53,9 +53,9 @@ namespace ZenviVio.Core.Demo.DTO
             string ImportantRetainCopyText = "";
             string CardSwiped;
             string CardKeyed;
-            string ChipCardMachFunctionText = "";
+            string ChipCardMalfunctionText = "";
             string NoSignatureText;
-            bool ridedOfSignature = false;
+            bool alreadySigned = false;
             int? responsecode= int.Parse(ResponseCode);
             string tdv = string.IsNullOrEmpty(TvrTcacc) ? TvrArqc : TvrTcacc;
             if (LanguageCode == "French" && Type == "Holder")
@@ -142,7 +142,7 @@ namespace ZenviVio.Core.Demo.DTO
                 }
                 if (responsecode < 50 && CardType == "MasterCard" && SwipeIndicator == "Q" && Type == "Merchant")
                 {
-                    ChipCardMachFunctionText = "CHIP CARD MALFUNCTION";
+                    ChipCardMalfunctionText = "CHIP CARD MALFUNCTION";
                 }
                 if (ResponseCode == "991")
                 {
@@ -296,10 +296,10 @@ namespace ZenviVio.Core.Demo.DTO
                     writer.AppendLineFeed();
                 }
             }
-            if (!string.IsNullOrEmpty(ChipCardMachFunctionText))
+            if (!string.IsNullOrEmpty(ChipCardMalfunctionText))
             {
                 writer.AppendAlignment(StarMicronics.StarIOExtension.AlignmentPosition.Left);
-                writer.Append(ChipCardMachFunctionText);
+                writer.Append(ChipCardMalfunctionText);
                 writer.AppendLineFeed();
             }
 
@@ -334,7 +334,7 @@ namespace ZenviVio.Core.Demo.DTO
                 {
                     if (AccountType == "CREDIT")
                     {
-                        ridedOfSignature = true;
+                        alreadySigned = true;
                     }
                     if (Type == "Merchant" && AccountType == "CREDIT")
                     {
@@ -349,13 +349,13 @@ namespace ZenviVio.Core.Demo.DTO
                 }
                 if (SwipeIndicator == "T" || SwipeIndicator == "H")
                 {
-                    if (decimal.Parse(Amount) <= (decimal)100.00 && !ridedOfSignature)
+                    if (decimal.Parse(Amount) <= 100.00M && !alreadySigned)
                     {
                         writer.AppendAlignment(StarMicronics.StarIOExtension.AlignmentPosition.Center);
                         writer.Append(NoSignatureText);
                         writer.AppendLineFeed();
                     }
-                    else if (decimal.Parse(Amount) > (decimal)100.00 && Type == "Merchant" && !ridedOfSignature)
+                    else if (decimal.Parse(Amount) > 100.00M && Type == "Merchant" && !alreadySigned)
                     {
                         writer.AppendAlignment(StarMicronics.StarIOExtension.AlignmentPosition.Center);
                         writer.Append("X________________________________");

@@ -11,7 +11,7 @@ namespace ZenviVio.Core.Demo.DTO
         public string Register { get; set; }
         public double Amount { get; set; }
         public string Note { get; set; }
-        public void BuilsCommand(IReceiptWriter writer)
+        public void BuildCommand(IReceiptWriter writer)
         {
             writer.BeginDocument();
             writer.AppendAlignment(StarMicronics.StarIOExtension.AlignmentPosition.Center);

@@ -58,7 +58,7 @@ namespace ZenviVio.Core.Demo.DTO
             _applicationSettings = applicationSettings;
         }
 
-        public void BuilsCommand(IReceiptWriter writer)
+        public void BuildCommand(IReceiptWriter writer)
         {
             writer.BeginDocument();
             if (!string.IsNullOrEmpty(_applicationSettings.PictureURL))

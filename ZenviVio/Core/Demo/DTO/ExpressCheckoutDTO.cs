@@ -31,7 +31,7 @@ namespace ZenviVio.Core.Demo.DTO
         public bool CurbSidePickUp { get; set; }
         public bool ForShipping { get; set; }
         public List<ExpressCheckoutProductDTO> Products { get; set; }
-        public void BuilsCommand(IReceiptWriter writer)
+        public void BuildCommand(IReceiptWriter writer)
         {
             // === BEGIN DOCUMENT ===
             writer.BeginDocument();

@@ -80,7 +80,7 @@ namespace ZenviVio.Core.Demo.DTO
             _applicationSettings = applicationSettings;
         }
 
-        public void BuilsCommand(IReceiptWriter writer)
+        public void BuildCommand(IReceiptWriter writer)
         {
             for (int copy = 0; copy < NumberOfCopies; copy++)
             {
@@ -105,8 +105,8 @@ namespace ZenviVio.Core.Demo.DTO
                 writer.AppendLineFeed();
                 writer.Append(CompanyAddress == null ? "" : CompanyAddress);
                 writer.AppendLineFeed();
-                string defaultAdress = CompanyCity + ", " + CompanyStateProvince + ", " + CompanyPostalCode + ", " + CompanyCountry;
-                writer.Append(defaultAdress);
+                string defaultAddress = CompanyCity + ", " + CompanyStateProvince + ", " + CompanyPostalCode + ", " + CompanyCountry;
+                writer.Append(defaultAddress);
                 writer.AppendLineFeed();
                 writer.Append(CompanyPhone == null ? "" : CompanyPhone);
                 writer.AppendLineFeed();
@@ -114,9 +114,9 @@ namespace ZenviVio.Core.Demo.DTO
                 {
                     writer.Append("____________________________________________");
                     writer.AppendLineFeed();
-                    string orderLable = FulfillmentEnabled ? "Queued Order" : "Online Order";
+                    string orderLabel = FulfillmentEnabled ? "Queued Order" : "Online Order";
                     writer.AppendLineFeed();
-                    writer.Append($"{orderLable} Code : ");
+                    writer.Append($"{orderLabel} Code : ");
                     writer.AppendLineFeed();
                     writer.Append(OnlineOrderCode);
                     writer.AppendLineFeed();
@@ -153,12 +153,12 @@ namespace ZenviVio.Core.Demo.DTO
                         }
                     }
 
-                    string memberLable = (MemberLabel != null && MemberLabel != "") ? MemberLabel : "Patient";
-                    writer.Append(memberLable + " #" + PatientId);
+                    string memberLabel = (MemberLabel != null && MemberLabel != "") ? MemberLabel : "Patient";
+                    writer.Append(memberLabel + " #" + PatientId);
                     writer.AppendLineFeed();
                     if (!string.IsNullOrEmpty(PatientName))
                     {
-                        writer.Append(memberLable + $" Name: {PatientName}");
+                        writer.Append(memberLabel + $" Name: {PatientName}");
                         writer.AppendLineFeed();
                     }
                     if (!HideMedicalMessage)
