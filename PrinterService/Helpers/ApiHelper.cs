@@ -35,7 +35,7 @@ namespace PrinterService.Helpers
           )
         {
             _applicationSettings = applicationSettings;
-            _filePath =  "/Pictures/logo.jpg" ;
+            _filePath = _applicationSettings.LogoPath;
             _selectCommands = selectCommands;
             _labelPrinterHelper = labelPrinterHelper;
             _logger = loggerHelper.Logger;
@@ -59,8 +59,8 @@ namespace PrinterService.Helpers
             httpListener = new HttpListener();
             httpListener.Prefixes.Add($"http://{_applicationSettings.IPListener}:{_applicationSettings.PortListener}/print/");
             httpListener.Start();
-            Thread _listenerThread;
-            _listenerThread = new Thread(() =>
+            Thread listenerThread;
+            listenerThread = new Thread(() =>
             {
                 while (httpListener.IsListening)
                 {
@@ -77,7 +77,7 @@ namespace PrinterService.Helpers
                     }
                 }
             });
-            _listenerThread.Start();
+            listenerThread.Start();
             _logger.Info("Start listening...");
            
             if (!string.IsNullOrEmpty(_applicationSettings.PictureURL))
@@ -114,8 +114,8 @@ namespace PrinterService.Helpers
                         var request = JsonConvert.DeserializeObject<RequestDTO>(requestData);
                         if (request != null)
                         {
-                            bool _result = ExecuteCommand(request, context);
-                            if (_result)
+                            bool result = ExecuteCommand(request, context);
+                            if (result)
                             {
                                 // GET PIC, GET GLOBAL and GET WEIGHT have already sent their answer
                                 if (context.Response.ContentLength64 == 0)
@@ -163,8 +163,8 @@ namespace PrinterService.Helpers
                 {
                     case "GET PIC":
                     case "GET GLOBAL":
-                        var jsonReceipt = _selectCommands.Bytes(request);
-                        var buffer = System.Text.Encoding.UTF8.GetBytes(jsonReceipt);
+                        var receiptText = _selectCommands.ReceiptText(request);
+                        var buffer = Encoding.UTF8.GetBytes(receiptText);
                         context.Response.StatusCode = 200;
                         context.Response.ContentType = "text/plain; charset=utf-8";
                         context.Response.ContentLength64 = buffer.Length;

@@ -56,7 +56,7 @@ namespace TeltaTia.Infrastructure
         /// <summary>
         /// The receipt laid out as text, for a request whose Data is itself a receipt request.
         /// </summary>
-        public string Bytes(RequestDTO request)
+        public string ReceiptText(RequestDTO request)
         {
             var receipt = JsonConvert.DeserializeObject<RequestDTO>(request.Data.ToString());
             var writer = new TextWriter(StarIoExt.CreateCommandBuilder(_applicationSettings.Vendor));

@@ -5,6 +5,6 @@ namespace TeltaTia.Core.Abstractions
     public interface ISelectCommands
     {
         void Commands(IReceiptWriter writer, RequestDTO request);
-        string Bytes(RequestDTO request);
+        string ReceiptText(RequestDTO request);
     }
 }
