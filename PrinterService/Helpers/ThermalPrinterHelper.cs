@@ -14,7 +14,7 @@ namespace PrinterService.Helpers
 {
     public class ThermalPrinterHelper : IDisposable
     {
-        #region Print initilizations
+        #region Print initializations
         private PrintDocument _printDocument;
         private InvoiceDTO _invoice;
         private ExpressCheckoutDTO _expressCheckout;
@@ -28,7 +28,7 @@ namespace PrinterService.Helpers
 
         private static BasePrinter _printer;
         private static Printer _printerUSB;
-        private static ICommandEmitter e;
+        private static ICommandEmitter _emitter;
 
         private int _copies;
 
@@ -38,7 +38,7 @@ namespace PrinterService.Helpers
 
         public ThermalPrinterHelper(PrintDocument printDocument)
         {
-            e = new EPSON();
+            _emitter = new EPSON();
             _printerUSB = null;
             _printer = null;
             _printDocument = printDocument;
@@ -110,7 +110,7 @@ namespace PrinterService.Helpers
         {
             if (!string.IsNullOrEmpty(_applicationSettings.PictureURL))
             {
-                Image image = Image.FromFile("/Pictures/logo.jpg");
+                Image image = Image.FromFile(_applicationSettings.LogoPath);
 
                 int padding = 50;
 
@@ -148,7 +148,6 @@ namespace PrinterService.Helpers
         public void printCashDropStar(int copies = 1)
         {
              
-            PrinterSettings printerSettings = new PrinterSettings(); 
             PaperSize customPaperSize = new PaperSize("TechPOS Custom Cash Drop", 275, 0);
 
             Margins margins = new Margins(0, 0, 0, 0);
@@ -174,12 +173,12 @@ namespace PrinterService.Helpers
                 if (_printer != null)
                 {
                     Setup(false);
-                    _printer?.Write(e.CashDrawerOpenPin2(120, 240));
+                    _printer?.Write(_emitter.CashDrawerOpenPin2(120, 240));
                 }
 
                 if (_printerUSB != null)
                 {
-                    _printerUSB?.Append(e.CashDrawerOpenPin2(120, 240));
+                    _printerUSB?.Append(_emitter.CashDrawerOpenPin2(120, 240));
                 }
 
             }
@@ -194,7 +193,6 @@ namespace PrinterService.Helpers
             try
             {
                  
-                PrinterSettings printerSettings = new PrinterSettings();
 
                 PaperSize customPaperSize = new PaperSize("TechPOS Custom Receipt", 275, 0); 
 
@@ -220,7 +218,6 @@ namespace PrinterService.Helpers
 
         public void PrintExpressCheckoutStar()
         {
-            PrinterSettings printerSettings = new PrinterSettings();
 
             PaperSize customPaperSize = new PaperSize("TechPOS Custom Receipt", 275, 0);
 
@@ -237,7 +234,6 @@ namespace PrinterService.Helpers
 
         public void PrintStoreCreditStar(int copies = 1)
         {
-            PrinterSettings printerSettings = new PrinterSettings(); 
             PaperSize customPaperSize = new PaperSize("TechPOS Custom Store Credit Receipt", 275, 0);
 
             Margins margins = new Margins(0, 0, 0, 0);
@@ -255,7 +251,6 @@ namespace PrinterService.Helpers
 
         public void PrintCardInvoiceMerchantStar(int copies = 1)
         {
-            PrinterSettings printerSettings = new PrinterSettings(); 
             PaperSize customPaperSize = new PaperSize("TechPOS Custom Card Receipt", 275, 0);
 
             Margins margins = new Margins(0, 0, 0, 0);
@@ -275,7 +270,6 @@ namespace PrinterService.Helpers
         public void PrintCashOutStar(int copies = 1)
         {
              
-            PrinterSettings printerSettings = new PrinterSettings(); 
 
             PaperSize customPaperSize = new PaperSize("TechPOS Custom CashOut", 275, 0);
 
@@ -299,7 +293,6 @@ namespace PrinterService.Helpers
 
         public void PrintGiftCardStar(int copies = 1)
         {
-            PrinterSettings printerSettings = new PrinterSettings(); 
             PaperSize customPaperSize = new PaperSize("TechPOS Gift Card Receipt", 275, 0);
 
             Margins margins = new Margins(0, 0, 0, 0);
@@ -317,7 +310,6 @@ namespace PrinterService.Helpers
 
         public void PrintPaystoneGiftCardStar(int copies = 1)
         {
-            PrinterSettings printerSettings = new PrinterSettings(); 
             PaperSize customPaperSize = new PaperSize("TechPOS Gift Card Receipt", 275, 0);
 
             Margins margins = new Margins(0, 0, 0, 0);
@@ -344,9 +336,9 @@ namespace PrinterService.Helpers
         private static bool _hasEnabledStatusMonitoring = false;
 
         #region Star
-        private static void StatusChanged(object sender, EventArgs ps)
+        private static void StatusChanged(object sender, EventArgs e)
         {
-            var status = ps as PrinterStatusEventArgs;
+            var status = e as PrinterStatusEventArgs;
 
             if (status == null)
             {
@@ -369,11 +361,11 @@ namespace PrinterService.Helpers
                     _hasEnabledStatusMonitoring = true;
                 }
 
-                _printer?.Write(e.Initialize());
-                _printer?.Write(e.Enable());
+                _printer?.Write(_emitter.Initialize());
+                _printer?.Write(_emitter.Enable());
 
                 if (enableStatusBackMonitoring)
-                    _printer.Write(e.EnableAutomaticStatusBack());
+                    _printer.Write(_emitter.EnableAutomaticStatusBack());
             }
         }
 
@@ -897,28 +889,28 @@ namespace PrinterService.Helpers
 
                 int positionY = 20;
 
-                string type;
+                string responseText;
 
                 string Title;
                 string typeOfTransaction = "";
-                string accountType;
-                string cardType = _cardInvoice.CardType == "Debit" ? "INTERAC" : _cardInvoice.CardName == "AMEX" ? "AMERICAN EXPRESS" : _cardInvoice.CardName;
-                string cardTypeLabel;
-                string accountOption = "";
+                string accountTypeText;
+                string cardNameText = _cardInvoice.CardType == "Debit" ? "INTERAC" : _cardInvoice.CardName == "AMEX" ? "AMERICAN EXPRESS" : _cardInvoice.CardName;
                 string cardTypeText;
+                string accountTypeValue = "";
+                string cardTypeLabel;
                 string cardNumberText;
                 string dateTimeText;
                 string referenceText;
                 string authCodeText;
                 string copyText;
-                string cardInteractiveText = "";
+                string verifyByPinText = "";
                 string chipSwipedText;
-                string invoiceText = "";
-                string cardMalFunctionism = "";
+                string cardKeyedText = "";
+                string declineText = "";
                 string chipMalfunctionText = "";
                 string cardholderAgreementText = "";
                 string signatureMsg = "";
-                string identificationCodeMsg = "";
+                string retainCopyText = "";
                 bool alreadySigned = false;
 
                 var responseCode = int.Parse(_cardInvoice.ResponseCode);
@@ -928,18 +920,18 @@ namespace PrinterService.Helpers
                 if (_cardInvoice.LanguageCode == "French" && _cardInvoice.Type == "Holder")
                 {
                     Title = "RELEVE DE TRANSACTION";
-                    accountType = "COMPTE";
-                    cardTypeText = "Type de carte";
+                    accountTypeText = "COMPTE";
+                    cardTypeLabel = "Type de carte";
                     cardNumberText = "NUMERO CARTE";
                     dateTimeText = "DATE/HEURE";
                     referenceText = "NUMERO REF";
                     authCodeText = "AUTOR #";
                     copyText = "*** COPIE DU CLIENT ***";
-                    cardInteractiveText = "";
+                    verifyByPinText = "";
 
                     chipSwipedText = "CARTE A PUCE GLISSEE";
 
-                    invoiceText = "CARTE A PUCE TAPEE";
+                    cardKeyedText = "CARTE A PUCE TAPEE";
 
                     signatureMsg = "OPERATION SANS SIGNATURE";
 
@@ -954,38 +946,38 @@ namespace PrinterService.Helpers
 
                     if (_cardInvoice.ResponseCode == "991")
                     {
-                        cardMalFunctionism = "CARTE RETIREE";
+                        declineText = "CARTE RETIREE";
                     }
                     else if (_cardInvoice.ResponseCode == "990")
                     {
-                        cardMalFunctionism = "REFUSEE PAR LA CARTE";
+                        declineText = "REFUSEE PAR LA CARTE";
                     }
 
                     if (_cardInvoice.AccountType == "SAVINGS")
                     {
-                        accountOption = "EPARGNE";
+                        accountTypeValue = "EPARGNE";
                     }
                     else if (_cardInvoice.AccountType == "CHEQUING")
                     {
-                        accountOption = "CHEQUE";
+                        accountTypeValue = "CHEQUE";
                     }
 
                     if (responseCode < 50)
                     {
-                        type = "APPROUVEE - MERCI"; // 00
+                        responseText = "APPROUVEE - MERCI"; // 00
                     }
                     else if (responseCode is 60 or 990 or 991 or 113 or 99)
                     {
-                        type = "OPERATION NON COMPLETEE"; // 60
+                        responseText = "OPERATION NON COMPLETEE"; // 60
                     }
                     else
                     {
-                        type = "OPERATION REFUSEE"; // 51
+                        responseText = "OPERATION REFUSEE"; // 51
                     }
 
                     if (_cardInvoice.AccountType == "CREDIT")
                     {
-                        identificationCodeMsg = "IMPORTANT - conserver cette copie pour vos dossiers";
+                        retainCopyText = "IMPORTANT - conserver cette copie pour vos dossiers";
                     }
 
                 }
@@ -993,8 +985,8 @@ namespace PrinterService.Helpers
                 {
                     Title = "TRANSACTION RECORD";
                     typeOfTransaction = "PURCHASE";
-                    accountType = "ACCT";
-                    cardTypeText = "Card Type";
+                    accountTypeText = "ACCT";
+                    cardTypeLabel = "Card Type";
                     cardNumberText = "CARD NUMBER";
                     dateTimeText = "DATE/TIME";
                     referenceText = "REFERENCE #";
@@ -1002,7 +994,7 @@ namespace PrinterService.Helpers
 
                     chipSwipedText = "CHIP CARD SWIPED";
 
-                    invoiceText = "CHIP CARD KEYED";
+                    cardKeyedText = "CHIP CARD KEYED";
 
                     signatureMsg = "NO SIGNATURE TRANSACTION";
 
@@ -1022,26 +1014,26 @@ namespace PrinterService.Helpers
 
                     if (_cardInvoice.ResponseCode == "991")
                     {
-                        cardMalFunctionism = "CARD REMOVED";
+                        declineText = "CARD REMOVED";
                     }
                     else if (_cardInvoice.ResponseCode == "990")
                     {
-                        cardMalFunctionism = "DECLINED BY CARD";
+                        declineText = "DECLINED BY CARD";
                     }
 
                     if (_cardInvoice.CardType == "Debit")
                     {
-                        accountOption = _cardInvoice.AccountType;
+                        accountTypeValue = _cardInvoice.AccountType;
                     }
 
                     if (_cardInvoice.Type == "Holder")
                     {
                         copyText = "*** CUSTOMER COPY ***";
-                        cardInteractiveText = "";
+                        verifyByPinText = "";
 
                         if (_cardInvoice.AccountType == "CREDIT")
                         {
-                            identificationCodeMsg = "IMPORTANT - retain this copy for your records";
+                            retainCopyText = "IMPORTANT - retain this copy for your records";
                         }
 
                     }
@@ -1051,7 +1043,7 @@ namespace PrinterService.Helpers
 
                         if (_cardInvoice.CvmIndicator == "P" || _cardInvoice.CvmIndicator == "B" || (_cardInvoice.CardType != "Debit") && (_cardInvoice.SwipeIndicator == "C"))
                         {
-                            cardInteractiveText = "VERIFIED BY PIN";
+                            verifyByPinText = "VERIFIED BY PIN";
                         }
                         if ((_cardInvoice.CvmIndicator == "B" || _cardInvoice.CvmIndicator == "S") && _cardInvoice.TranscationType == "00")
                         {
@@ -1062,15 +1054,15 @@ namespace PrinterService.Helpers
 
                     if (responseCode < 50)
                     {
-                        type = "APPROVED - THANK YOU"; // 00
+                        responseText = "APPROVED - THANK YOU"; // 00
                     }
                     else if (responseCode is 60 or 990 or 991 or 113 or 99)
                     {
-                        type = "TRANSACTION NOT COMPLETED"; // 60
+                        responseText = "TRANSACTION NOT COMPLETED"; // 60
                     }
                     else
                     {
-                        type = "TRANSACTION NOT APPROVED"; // 51
+                        responseText = "TRANSACTION NOT APPROVED"; // 51
                     }
 
                 }
@@ -1078,16 +1070,16 @@ namespace PrinterService.Helpers
                 
                 if (_cardInvoice.CardType == "Debit")
                 {
-                    cardTypeLabel = "Interac";
+                    cardTypeText = "Interac";
                 }
                 else
                 {
-                    cardTypeLabel = _cardInvoice.CardType;
+                    cardTypeText = _cardInvoice.CardType;
                 }
 
-                if (accountOption == "DEFAULT")
+                if (accountTypeValue == "DEFAULT")
                 {
-                    cardType = "FLASH";
+                    cardNameText = "FLASH";
                 }
 
 
@@ -1140,7 +1132,7 @@ namespace PrinterService.Helpers
                 graphics.DrawString($"               ----------", font, brushStyle, layout, centerFormat2);
 
                 layout.Y += 7;
-                graphics.DrawString($"{accountType}: {cardType}  {accountOption}              $   {_cardInvoice.Amount}", font, brushStyle, layout, nearFormat);
+                graphics.DrawString($"{accountTypeText}: {cardNameText}  {accountTypeValue}              $   {_cardInvoice.Amount}", font, brushStyle, layout, nearFormat);
 
                 layout.Y += 25;
 
@@ -1149,7 +1141,7 @@ namespace PrinterService.Helpers
                 if (_cardInvoice.CardType == "Debit")
                 {
                     layout.Y += positionY;
-                    graphics.DrawString($"{cardTypeText}:              {cardTypeLabel}", font, brushStyle, layout, nearFormat);
+                    graphics.DrawString($"{cardTypeLabel}:              {cardTypeText}", font, brushStyle, layout, nearFormat);
 
                 }
 
@@ -1190,7 +1182,7 @@ namespace PrinterService.Helpers
                 if (!string.IsNullOrEmpty(_cardInvoice.CvmIndicator) && (_cardInvoice.CvmIndicator == "P" || _cardInvoice.CvmIndicator == "B") && responseCode < 50)
                 {
                     layout.Y += positionY;
-                    graphics.DrawString($"{cardInteractiveText}", font, brushStyle, layout, nearFormat);
+                    graphics.DrawString($"{verifyByPinText}", font, brushStyle, layout, nearFormat);
                 }
 
                 if (!string.IsNullOrEmpty(_cardInvoice.SwipeIndicator) && _cardInvoice.SwipeIndicator == "F" && responseCode < 50)
@@ -1202,7 +1194,7 @@ namespace PrinterService.Helpers
                 if (!string.IsNullOrEmpty(_cardInvoice.SwipeIndicator) && _cardInvoice.SwipeIndicator == "M" && responseCode < 50)
                 {
                     layout.Y += positionY;
-                    graphics.DrawString($"{invoiceText}", font, brushStyle, layout, nearFormat);
+                    graphics.DrawString($"{cardKeyedText}", font, brushStyle, layout, nearFormat);
                 }
 
                 if (!string.IsNullOrEmpty(chipMalfunctionText))
@@ -1234,14 +1226,14 @@ namespace PrinterService.Helpers
                 layout.Y += 40;
                 if (_cardInvoice.ResponseCode == "991" || _cardInvoice.ResponseCode == "990")
                 {
-                    graphics.DrawString($"{cardMalFunctionism} - {_cardInvoice.ResponseCode}", font2, brushStyle2, layout, nearFormat);
+                    graphics.DrawString($"{declineText} - {_cardInvoice.ResponseCode}", font2, brushStyle2, layout, nearFormat);
                     layout.Y += positionY;
-                    graphics.DrawString($"{type}", font2, brushStyle2, layout, centerFormat3);
+                    graphics.DrawString($"{responseText}", font2, brushStyle2, layout, centerFormat3);
                 }
                 else
                 {
                     layout.Y += positionY;
-                    graphics.DrawString($"{_cardInvoice.ISO}/{_cardInvoice.ResponseCode}    {type}", font2, brushStyle2, layout, centerFormat3);
+                    graphics.DrawString($"{_cardInvoice.ISO}/{_cardInvoice.ResponseCode}    {responseText}", font2, brushStyle2, layout, centerFormat3);
 
                     if (_cardInvoice.CvmIndicator == "B" || _cardInvoice.CvmIndicator == "S")
                     {
@@ -1285,7 +1277,7 @@ namespace PrinterService.Helpers
                 if (_cardInvoice.Type == "Holder")
                 {
                     layout.Y += positionY;
-                    graphics.DrawString($"{identificationCodeMsg}", new Font("Microsoft Sans Serif", 6, FontStyle.Regular), brushStyle2, layout, centerFormat3);
+                    graphics.DrawString($"{retainCopyText}", new Font("Microsoft Sans Serif", 6, FontStyle.Regular), brushStyle2, layout, centerFormat3);
                 }
 
 
@@ -1314,7 +1306,7 @@ namespace PrinterService.Helpers
 
                 Font normalFont2 = new Font("Microsoft Sans Serif", 9, FontStyle.Regular);
                 Font mediumFont = new Font("Microsoft Sans Serif", 10, FontStyle.Regular);
-                Font cfontFont = new Font("Microsoft Sans Serif", 8, FontStyle.Regular);
+                Font textFont = new Font("Microsoft Sans Serif", 8, FontStyle.Regular);
 
                 SolidBrush brushStyle = new SolidBrush(Color.Black);
 
@@ -1325,10 +1317,10 @@ namespace PrinterService.Helpers
 
                 PrintPictureStar(ref graphics, ref layout, ref positionY);
 
-                graphics.DrawString("----------------------------------", cfontFont, brushStyle, layout, centerFormat);
+                graphics.DrawString("----------------------------------", textFont, brushStyle, layout, centerFormat);
 
                 layout.Y += positionY;
-                graphics.DrawString($"{_expressCheckout.OrderType} Code : ", cfontFont, brushStyle, layout, centerFormat);
+                graphics.DrawString($"{_expressCheckout.OrderType} Code : ", textFont, brushStyle, layout, centerFormat);
                 layout.Y += positionY;
                 graphics.DrawString(_expressCheckout.OnlineOrderCode.ToString(), boldFont, brushStyle, layout, centerFormat);
 
@@ -1336,30 +1328,30 @@ namespace PrinterService.Helpers
 
                 if (_expressCheckout.GeneratedOrderId.HasValue)
                 {
-                    graphics.DrawString("POS Order Id : ", cfontFont, brushStyle, layout, centerFormat);
+                    graphics.DrawString("POS Order Id : ", textFont, brushStyle, layout, centerFormat);
                     layout.Y += positionY;
                     graphics.DrawString($"{_expressCheckout.GeneratedOrderId}", boldFont, brushStyle, layout, centerFormat);
                     layout.Y += positionY;
                 }
 
-                graphics.DrawString("----------------------------------", cfontFont, brushStyle, layout, centerFormat);
+                graphics.DrawString("----------------------------------", textFont, brushStyle, layout, centerFormat);
 
                 layout.Y += positionY;
                 if (_expressCheckout.IsBuddiOrder)
                 {
-                    graphics.DrawString($"---------Buddi Order---------", cfontFont, brushStyle, layout, centerFormat);
+                    graphics.DrawString($"---------Buddi Order---------", textFont, brushStyle, layout, centerFormat);
                     layout.Y += positionY;
                 }
 
-                graphics.DrawString($"Date: {_expressCheckout.OrderDate}", cfontFont, brushStyle, layout, centerFormat);
+                graphics.DrawString($"Date: {_expressCheckout.OrderDate}", textFont, brushStyle, layout, centerFormat);
 
                 layout.Y += positionY;
-                graphics.DrawString($"Total Amount: ${_expressCheckout.Total}", cfontFont, brushStyle, layout, centerFormat);
+                graphics.DrawString($"Total Amount: ${_expressCheckout.Total}", textFont, brushStyle, layout, centerFormat);
 
                 layout.Y += positionY;
                 if (!string.IsNullOrEmpty(_expressCheckout.LastFourDigits))
                 {
-                    graphics.DrawString($"Last four digits : {_expressCheckout.LastFourDigits}", cfontFont, brushStyle, layout, nearFormat);
+                    graphics.DrawString($"Last four digits : {_expressCheckout.LastFourDigits}", textFont, brushStyle, layout, nearFormat);
 
                     layout.Y += positionY;
                 }
@@ -1386,7 +1378,7 @@ namespace PrinterService.Helpers
                     }
                     else
                     {
-                        graphics.DrawString($"[Store PickUp]", cfontFont, brushStyle, layout, centerFormat);
+                        graphics.DrawString($"[Store PickUp]", textFont, brushStyle, layout, centerFormat);
                     }
 
                 }
@@ -1394,11 +1386,11 @@ namespace PrinterService.Helpers
                 {
                     if (_expressCheckout.ForShipping)
                     {
-                        graphics.DrawString($"[Shipping]", cfontFont, brushStyle, layout, centerFormat);
+                        graphics.DrawString($"[Shipping]", textFont, brushStyle, layout, centerFormat);
                     }
                     else
                     {
-                        graphics.DrawString($"[Delivery]", cfontFont, brushStyle, layout, centerFormat);
+                        graphics.DrawString($"[Delivery]", textFont, brushStyle, layout, centerFormat);
 
                         if (_expressCheckout.PreferredDeliveryTime != null)
                         {
@@ -1406,7 +1398,7 @@ namespace PrinterService.Helpers
                             DateTime referenceDate = DateTime.Today.Add(time);
                             string formattedTime = referenceDate.ToString("hh:mm tt");
                             layout.Y += positionY;
-                            graphics.DrawString($"Preferred Delivery Time: {formattedTime}", cfontFont, brushStyle, layout, centerFormat);
+                            graphics.DrawString($"Preferred Delivery Time: {formattedTime}", textFont, brushStyle, layout, centerFormat);
                         }
 
                     }
@@ -1550,14 +1542,14 @@ namespace PrinterService.Helpers
                     if (!string.IsNullOrEmpty(item.Location))
                     {
                         if (availableWidth < 0) layout.Y += 10;
-                        graphics.DrawString($" Location: {item.Location} ", cfontFont, brush, layout, nearFormat);
+                        graphics.DrawString($" Location: {item.Location} ", textFont, brush, layout, nearFormat);
                     }
 
                 }
 
                 layout.Y += positionY * 2;
 
-                graphics.DrawString("----------------------------------", cfontFont, brushStyle, layout, centerFormat);
+                graphics.DrawString("----------------------------------", textFont, brushStyle, layout, centerFormat);
 
                 layout.Y += positionY;
             }
