@@ -63,7 +63,8 @@ namespace PrinterService
 		{
 			try
 			{
-				_logger.Info("Service running, starting listening");				_apiHelper.StartListening();
+				_logger.Info("Service running, starting listening");
+				_apiHelper.StartListening();
          
 			}
 			catch (Exception ex)

@@ -82,11 +82,11 @@ namespace PrinterService.Helpers
 
         private void Printer_StatusChanged(object sender, EventArgs e)
         {
-            PrinterStatusEventArgs ee = (PrinterStatusEventArgs)e;
-            Printer.Status.IsPrinterOnline = ee.IsPrinterOnline;
-            Printer.Status.IsCashDrawerOpen = ee.IsCashDrawerOpen;
-            Printer.Status.IsCoverOpen = ee.IsCoverOpen;
-            Printer.Status.IsPaperOut = ee.IsPaperOut;
+            PrinterStatusEventArgs status = (PrinterStatusEventArgs)e;
+            Printer.Status.IsPrinterOnline = status.IsPrinterOnline;
+            Printer.Status.IsCashDrawerOpen = status.IsCashDrawerOpen;
+            Printer.Status.IsCoverOpen = status.IsCoverOpen;
+            Printer.Status.IsPaperOut = status.IsPaperOut;
         }
         private void Printer_Connected(object sender, EventArgs e)
         {
@@ -101,7 +101,6 @@ namespace PrinterService.Helpers
 
         public void Print(ICommandBuilder commanders)
         {
-            byte[] CurrencyRequest_EPSON = { 0xD5 };
             ICommandEmitter comm = new EPSON();
 
             Printer.Write(comm.CodePage(CodePage.PC858_EURO), commanders.Commands);

@@ -19,7 +19,7 @@ namespace PrinterService.Helpers
         public PrinterHelper(GenericConnection genericConnection, StarConnection starConnection, IPrinterInfo printerInfo)
         {
             _printerInfo = printerInfo;
-            _printerConnection = printerInfo.Vendor == Emulation.EscPos ? (IPrinterConnection)genericConnection : starConnection;
+            _printerConnection = printerInfo.Vendor == Emulation.EscPos ? genericConnection : starConnection;
         }
 
         public void Connect()
@@ -30,7 +30,7 @@ namespace PrinterService.Helpers
         public ICommandBuilder CreateCommander()
         {
             var commander = _printerConnection.CreateCommander();
-            receiptWriter = _printerInfo.Vendor == Emulation.StarGraphic ? (IReceiptWriter)new TextWriter(commander) : new CommandWriter(commander);
+            receiptWriter = _printerInfo.Vendor == Emulation.StarGraphic ? new TextWriter(commander) : new CommandWriter(commander);
             return commander;
         }
 

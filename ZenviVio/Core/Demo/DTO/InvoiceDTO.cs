@@ -190,9 +190,7 @@ namespace ZenviVio.Core.Demo.DTO
                 writer.AppendLineFeed();
                 writer.AppendLineFeed();
 
-                var products = Products;
-
-                var groupedItems = products.GroupBy(item => new { item.SKU, item.IsVoided, item.IsRefunded })
+                var groupedItems = Products.GroupBy(item => new { item.SKU, item.IsVoided, item.IsRefunded })
                                   .Select(group => new
                                   {
                                       SKU = group.Key.SKU,
