@@ -181,9 +181,9 @@ namespace PrinterService.Helpers
                         result= _printerHelper.CheckDrawer();
                         break;
                     case "GET WEIGHT":
-                        using (ScaleHelper sc = new ScaleHelper(_applicationSettings))
+                        using (ScaleHelper scale = new ScaleHelper(_applicationSettings))
                         {
-                           string weightRaw= sc.GetWeight();
+                           string weightRaw= scale.GetWeight();
                             string formatted = string.Empty;
                             if (double.TryParse(Regex.Match(weightRaw, @"[-.0-9]+").Value, out double weight))
                             {

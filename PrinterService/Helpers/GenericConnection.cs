@@ -101,9 +101,9 @@ namespace PrinterService.Helpers
 
         public void Print(ICommandBuilder commanders)
         {
-            ICommandEmitter comm = new EPSON();
+            ICommandEmitter emitter = new EPSON();
 
-            Printer.Write(comm.CodePage(CodePage.PC858_EURO), commanders.Commands);
+            Printer.Write(emitter.CodePage(CodePage.PC858_EURO), commanders.Commands);
 
             Task.Delay(200).Wait();
             Printer.Dispose();

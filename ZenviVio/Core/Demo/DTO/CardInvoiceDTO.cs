@@ -43,7 +43,7 @@ namespace ZenviVio.Core.Demo.DTO
             string TitleText;
             string CardTypeLabel;
             string CardNumberText;
-            string TranscationDateText;
+            string TransactionDateText;
             string ReferenceText;
             string AuthCodeText;
             string MerchantDuplicateCopyText;
@@ -57,14 +57,14 @@ namespace ZenviVio.Core.Demo.DTO
             string NoSignatureText;
             bool alreadySigned = false;
             int? responsecode= int.Parse(ResponseCode);
-            string tdv = string.IsNullOrEmpty(TvrTcacc) ? TvrArqc : TvrTcacc;
+            string tvrText = string.IsNullOrEmpty(TvrTcacc) ? TvrArqc : TvrTcacc;
             if (LanguageCode == "French" && Type == "Holder")
             {
                 TitleText = "RELEVE DE TRANSACTION";
                 AccountTypeText = "COMPTE";
                 CardTypeLabel = "Type de carte";
                 CardNumberText = "NUMERO CARTE";
-                TranscationDateText = "DATE/HEURE";
+                TransactionDateText = "DATE/HEURE";
                 ReferenceText = "NUMERO REF";
                 AuthCodeText = "AUTOR #";
                 MerchantDuplicateCopyText = "*** COPIE DU CLIENT ***";
@@ -125,7 +125,7 @@ namespace ZenviVio.Core.Demo.DTO
                 AccountTypeText = "ACCT";
                 CardTypeLabel = "Card Type";
                 CardNumberText = "CARD NUMBER";
-                TranscationDateText = "DATE/TIME";
+                TransactionDateText = "DATE/TIME";
                 ReferenceText = "REFERENCE #";
                 AuthCodeText = "AUTHORIZATION #";
                 CardSwiped = "CHIP CARD SWIPED";
@@ -241,11 +241,11 @@ namespace ZenviVio.Core.Demo.DTO
                 writer.Append(string.Format("{0}:              {1}", CardTypeLabel, CardTypeText));
                 writer.AppendLineFeed();
             }
-            var TranscationDateString = TranscationDate.Replace('-', '/');
+            var TransactionDateString = TranscationDate.Replace('-', '/');
             writer.AppendAlignment(StarMicronics.StarIOExtension.AlignmentPosition.Left);
             writer.Append(string.Format("{0}:            {1}", CardNumberText, CardNumber));
             writer.AppendLineFeed();
-            writer.Append(string.Format("{0}:              {1}", TranscationDateText, TranscationDateString + " " + TranscationTime));
+            writer.Append(string.Format("{0}:              {1}", TransactionDateText, TransactionDateString + " " + TranscationTime));
             writer.AppendLineFeed();
             writer.Append(string.Format("{0}:            {1} {2}", ReferenceText, Reference , SwipeIndicator == "Q" ? "C":SwipeIndicator ));
             writer.AppendLineFeed();
@@ -263,10 +263,10 @@ namespace ZenviVio.Core.Demo.DTO
                 writer.Append(String.Format(Aid));
                 writer.AppendLineFeed();
             }
-            if ((!string.IsNullOrEmpty(tdv) || !string.IsNullOrEmpty(Tsi)) && TvrArqc != "0000000000")
+            if ((!string.IsNullOrEmpty(tvrText) || !string.IsNullOrEmpty(Tsi)) && TvrArqc != "0000000000")
             {
                 writer.AppendAlignment(StarMicronics.StarIOExtension.AlignmentPosition.Left);
-                writer.Append(tdv + " " + Tsi);
+                writer.Append(tvrText + " " + Tsi);
                 writer.AppendLineFeed();
             }
             if (!string.IsNullOrEmpty(CvmIndicator))
